@@ -21,7 +21,7 @@ namespace MGRRHashGenerator.Tests
             {
                 Console.SetOut(original);
             }
-            return output.ToString().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries);
+            return output.ToString().Split(Environment.NewLine)[..^1];
         }
 
         [Fact]

@@ -68,18 +68,18 @@ namespace MGRRHashGenerator
                 var PrehashShift = Math.Min(31, 32 - BitsNeeded);
                 int N = 1 << (31 - PrehashShift);
                 var bucketoffsets = Enumerable.Repeat((short)-1, N).ToList();
-                var mem_holder = Files.Select((t, i) => (crc32: (int)Crc32.HashToUInt32(Encoding.ASCII.GetBytes(t.Name.ToLower())) & 0x7FFFFFFF, i: (short)i))
+                var hashEntries = Files.Select((t, i) => (crc32: (int)Crc32.HashToUInt32(Encoding.ASCII.GetBytes(t.Name.ToLower())) & 0x7FFFFFFF, i: (short)i))
                     .OrderBy(x => x.crc32 >> PrehashShift).ToList();
                 for (int i = 0; i < Files.Length; i++)
-                    if (bucketoffsets[mem_holder[i].crc32 >> PrehashShift] == -1)
-                        bucketoffsets[mem_holder[i].crc32 >> PrehashShift] = (short)i;
+                    if (bucketoffsets[hashEntries[i].crc32 >> PrehashShift] == -1)
+                        bucketoffsets[hashEntries[i].crc32 >> PrehashShift] = (short)i;
                 DatHashData hashData = new DatHashData()
                 {
                     PrehashShift = PrehashShift,
                     BucketOffsets = bucketoffsets,
-                    Hashes = mem_holder.Select(x => x.crc32).ToList(),
-                    Indices = mem_holder.Select(x => x.i).ToList(),
-                    StructSize = 4 + 2 * bucketoffsets.Count + 4 * mem_holder.Count + 2 * mem_holder.Count,
+                    Hashes = hashEntries.Select(x => x.crc32).ToList(),
+                    Indices = hashEntries.Select(x => x.i).ToList(),
+                    StructSize = 4 + 2 * bucketoffsets.Count + 4 * hashEntries.Count + 2 * hashEntries.Count,
                 };
                 return hashData;
             }

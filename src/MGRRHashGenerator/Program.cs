@@ -36,9 +36,7 @@ namespace MGRRHashGenerator
                     for (int i = 1; i < args.Length; i++)
                     {
                         if (i == indexdata) { break; }
-                        var nth = new DatFileEntry();
-                        nth.Name = args[i];
-                        folderfileentries.Add(nth);
+                        folderfileentries.Add(new DatFileEntry { Name = args[i] });
                     }
                     DatHashData hashData = GenerateHashData(folderfileentries.ToArray());
                     Console.WriteLine(hashData.PrehashShift);
